@@ -1,0 +1,87 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class LevelLoader : MonoBehaviour
+{
+    public Slider slider;
+
+    public GameObject loadPanel;
+
+    public AudioMixerGroup masterMixer;
+
+    float volumeDrop;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+
+        
+
+        Scene scene = SceneManager.GetActiveScene();
+        int i = scene.buildIndex;
+        // Only scene 0 loads automatically. It loads index 2 when no language was saved, since a
+        // missing key reads as 0, and index 1 otherwise.
+        if(i == 0)
+        {
+            if(PlayerPrefs.GetInt("ISLANGUAGECHOOSEN") == 0)
+            {
+                StartCoroutine(LoadAsynchcronously(2));
+                
+            }
+            else
+            {
+                StartCoroutine(LoadAsynchcronously(1));
+            }
+        }
+
+        
+    }
+
+    public void LoadLevel(int sceneIndex)
+    {
+
+        // timeScale carries across scene loads, so it is reset here to keep the loaded scene from
+        // starting paused.
+        Time.timeScale = 1;
+        loadPanel.SetActive(true);
+        StartCoroutine(MasterVolume());
+        StartCoroutine(LoadAsynchcronously(sceneIndex));
+
+    }
+
+    IEnumerator LoadAsynchcronously(int sceneIndex)
+    {
+        
+
+
+
+        AsyncOperation operation = SceneManager.LoadSceneAsync(sceneIndex);
+
+        while (!operation.isDone)
+        {
+            // Unity reports at most 0.9 until activation, so progress is divided by 0.9; for
+            // example, 0.45 shows as 0.5.
+            float progress = Mathf.Clamp01(operation.progress / 0.9f);
+            slider.value = progress;
+            yield return null;
+        }
+
+    }
+
+    IEnumerator MasterVolume()
+    {
+        // Starting from 0, the volume drops 20 dB per frame, so it reaches -80 after four frames.
+        while(volumeDrop > -80)
+        {
+            volumeDrop -= 20;
+            masterMixer.audioMixer.SetFloat("masterVolume", volumeDrop);
+
+            yield return null;
+        }
+        
+    }
+}
