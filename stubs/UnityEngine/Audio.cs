@@ -20,7 +20,8 @@ namespace UnityEngine
 
         public void Play()
         {
-            isPlaying = true;
+            // A blank clip has no length, so only a looping one goes on playing.
+            isPlaying = loop;
             Print("Play", clip);
         }
 
