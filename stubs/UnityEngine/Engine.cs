@@ -166,6 +166,11 @@ namespace UnityEngine
                     }
                 }
             }
+            if (!on)
+            {
+                // A collider switched off ends its overlaps, so switched on again it enters anew.
+                overlaps.RemoveWhere(pair => pair.Item1.gameObject == o || pair.Item2.gameObject == o);
+            }
             foreach (Transform child in o.transform.children.ToArray())
             {
                 if (child.gameObject.active)
