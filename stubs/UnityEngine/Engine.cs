@@ -83,10 +83,7 @@ namespace UnityEngine
             }
             foreach (Camera cam in Live<Camera>())
             {
-                foreach (MonoBehaviour b in cam.gameObject.components.FindAll(c => c is MonoBehaviour).ConvertAll(c => (MonoBehaviour)c))
-                {
-                    Send(b, "OnPostRender");
-                }
+                SendToObject(cam.gameObject, "OnPostRender", null);
             }
             foreach (Object o in destroyQueue.ToArray())
             {
@@ -190,15 +187,9 @@ namespace UnityEngine
             running = true;
             foreach (GameObject o in objects.ToArray())
             {
-                if (o.activeInHierarchy)
+                if (o.transform.parent == null && o.active)
                 {
-                    foreach (Component c in o.components.ToArray())
-                    {
-                        if (c is MonoBehaviour b)
-                        {
-                            Wake(b);
-                        }
-                    }
+                    Activation(o, true);
                 }
             }
         }

@@ -54,11 +54,6 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public static Vector3 zero
-        {
-            get { return new Vector3(0f, 0f, 0f); }
-        }
-
         public float magnitude
         {
             get { return (float)Math.Sqrt(x * x + y * y + z * z); }

@@ -13,7 +13,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        public bool orthographic = true;
 
         /// <summary>
         /// The first active camera tagged MainCamera.
@@ -65,23 +64,12 @@ namespace UnityEngine
 
     public class Texture2D : Object
     {
-        public int width;
-        public int height;
-        public Rect readRect;
-
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain)
-        {
-            this.width = width;
-            this.height = height;
-        }
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain) { }
 
         /// <summary>
-        /// Only the rectangle read is kept; there are no pixels.
+        /// Nothing is drawn, so there are no pixels to read.
         /// </summary>
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
-        {
-            readRect = source;
-        }
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
 
         public void Apply() { }
     }
