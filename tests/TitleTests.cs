@@ -69,6 +69,7 @@ public class TitleTests : GameTest
             PlayerPrefs.SetInt("LANGUAGE", language);
             Assert.All(keys, key => Assert.NotEqual(key, LocalizationManager.Instance.GetText(key)));
         }
+        Assert.Equal("Spara", LocalizationManager.Instance.GetText("SAVE"));
         Assert.Equal("Bara 5 poäng till för att slå ditt rekord!", string.Format(LocalizationManager.Instance.GetText("DIFF_STRING"), 5));
         PlayerPrefs.SetInt("LANGUAGE", 0);
         Assert.Equal("Save", LocalizationManager.Instance.GetText("SAVE"));
