@@ -92,7 +92,7 @@ namespace UnityEngine
                         {
                             f.SetValue(clone, mapped);
                         }
-                        else if (value is Object[] array && f.FieldType.IsArray)
+                        else if (value is Object[] array)
                         {
                             var copied = (Object[])array.Clone();
                             for (int i = 0; i < copied.Length; i++)
