@@ -59,7 +59,7 @@ public class AudioManager : MonoBehaviour
                 // The slider is set first so that the mixer and the mute icon both follow the
                 // saved level.
                 publicSfxSlider.value = PlayerPrefs.GetFloat("SFXVOLUME");
-                sfxMixerGroup.audioMixer.SetFloat("sfxVolume", publicSfxSlider.value);
+                AudioVolume(publicSfxSlider);
 
                 if (publicSfxSlider.value < -49f)
                 {
@@ -85,7 +85,7 @@ public class AudioManager : MonoBehaviour
             else
             {
                 publicMusicSlider.value = PlayerPrefs.GetFloat("MUSICVOLUME");
-                musicMixerGroup.audioMixer.SetFloat("musicVolume", publicMusicSlider.value);
+                AudioVolume(publicMusicSlider);
 
                 if (publicMusicSlider.value < -49f)
                 {
@@ -227,8 +227,9 @@ public class AudioManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Works as a toggle. The current level is saved before muting so that unmuting restores it.
-    /// Since -80 is below -49, the next press takes the restore branch.
+    /// Works as a toggle. The current level is saved before muting so that unmuting restores it, or
+    /// 0 dB when the saved level is itself muted. Since -80 is below -49, the next press takes the
+    /// restore branch.
     /// </summary>
     public void MuteButton(Slider slider)
     {
@@ -244,7 +245,11 @@ public class AudioManager : MonoBehaviour
             }
             else
             {
-
+                // A level saved at the mute end has nothing to bring back, so 0 dB is restored.
+                if (PlayerPrefs.GetFloat("SFXVOLUME") <= -49f)
+                {
+                    PlayerPrefs.SetFloat("SFXVOLUME", 0.0f);
+                }
                 slider.value = PlayerPrefs.GetFloat("SFXVOLUME");
                 publicSfxButton.image.sprite = unmute;
             }
@@ -261,7 +266,11 @@ public class AudioManager : MonoBehaviour
             }
             else
             {
-
+                // A level saved at the mute end has nothing to bring back, so 0 dB is restored.
+                if (PlayerPrefs.GetFloat("MUSICVOLUME") <= -49f)
+                {
+                    PlayerPrefs.SetFloat("MUSICVOLUME", 0.0f);
+                }
                 slider.value = PlayerPrefs.GetFloat("MUSICVOLUME");
                 publicMusicButton.image.sprite = unmute;
             }

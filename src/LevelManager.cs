@@ -625,6 +625,11 @@ public class LevelManager : MonoBehaviour
         {
             float randomPitch = Random.Range(0.9f, 1.1f);
             yield return new WaitForSeconds(0.05f);
+            // A fruit tapped since the level-up is already back in its pool.
+            if (!gameobject.activeSelf)
+            {
+                continue;
+            }
             // Every object tagged Fruit is expected to carry a BlockMover.
             Transform particles = gameobject.transform.GetComponent<BlockMover>().particles;
             EZ_PoolManager.Spawn(particles, gameobject.transform.position, Quaternion.identity);
@@ -739,7 +744,6 @@ public class LevelManager : MonoBehaviour
         hasAdBeenShown = true;
         adButton.SetActive(false);
         adDescriptionPanel.SetActive(false);
-        isGameOver = false;
         Spawner.gameTickTime = oldGameTicKTime;
         GameObject[] destroyFruit = GameObject.FindGameObjectsWithTag("Fruit"); //Destroy all the Fruits
         foreach (GameObject gameobject in destroyFruit) //För varje i den listan gör nedanstående
@@ -752,9 +756,10 @@ public class LevelManager : MonoBehaviour
     IEnumerator AfterAdDelay() //Lite paus efter reklamen.
     {
         yield return new WaitForSeconds(1f);
-        // lives only changes after the delay. HasLivesChanged then redraws the hearts without
-        // starting a second game over, since oldLives already matched the old count.
+        // lives and isGameOver only change after the delay, so a tap meanwhile cannot start a
+        // second game over. HasLivesChanged then redraws the hearts.
         lives = 3;
+        isGameOver = false;
         audioManager.Play("MainSceneMusic");
     }
 
@@ -777,7 +782,12 @@ public class LevelManager : MonoBehaviour
             yield return new WaitForSeconds(timeSegments);
             timeDelay -= timeSegments;
         }
-        Spawner.gameTickTime = oldTickTime;
+        // Restored only while the doubled pace is still in place, so a level-up or game over
+        // meanwhile keeps its own pace.
+        if (Spawner.gameTickTime == oldTickTime * 2)
+        {
+            Spawner.gameTickTime = oldTickTime;
+        }
         audioManager.Play("PitchUp");
         audioManager.RampDownPitch("MainSceneMusic", 1f);
         isSlowRunning = false;
@@ -828,6 +838,7 @@ public class LevelManager : MonoBehaviour
             // This can raise and save the hi-score even when it started at 10 or below.
             if (score > hiScore)
             {
+                isHiscoreBeaten = true;
                 hiScore = score;
                 hiScoreText.text = hiScoreString + hiScore;
                 PlayerPrefs.SetInt("HISCORE", hiScore);
@@ -839,10 +850,10 @@ public class LevelManager : MonoBehaviour
     #region Button Events
     public void ShowRewardedAd()
     {
-        // Play stays frozen while the ad shows. AdWatched sets it back to 1.
-        Time.timeScale = 0;
+        // Play stays frozen while the ad shows. The result handler sets it back to 1.
         if (Advertisement.IsReady("rewardedVideo"))
         {
+            Time.timeScale = 0;
             var options = new ShowOptions { resultCallback = HandleShowResult };
             Advertisement.Show("rewardedVideo", options);
         }
@@ -864,10 +875,12 @@ public class LevelManager : MonoBehaviour
             // A skipped or failed ad ends the game like a refused offer.
             case ShowResult.Skipped:
                 Debug.Log("The ad was skipped before reaching the end.");
+                Time.timeScale = 1f;
                 GameOverForReal();
                 break;
             case ShowResult.Failed:
                 Debug.LogError("The ad failed to be shown.");
+                Time.timeScale = 1f;
                 GameOverForReal();
                 break;
         }

@@ -28,12 +28,19 @@ public class ScreenCapture : MonoBehaviour
     {
         if ( grab )
         {
-            Texture2D snap = new Texture2D(1440, 1440, TextureFormat.RGB24, false);
-            // Reads a square of Screen.width per side from the bottom-left corner. The sprite
+            // The previous capture is released before the next one takes its place.
+            if (mySprite != null)
+            {
+                Destroy(mySprite.texture);
+                Destroy(mySprite);
+            }
+            int side = Mathf.Min(Screen.width, Screen.height);
+            Texture2D snap = new Texture2D(side, side, TextureFormat.RGB24, false);
+            // Reads a square of the screen's shorter side from the bottom-left corner. The sprite
             // covers the same square at 1000 pixels per unit.
-            snap.ReadPixels( new Rect(0, 0, Screen.width, Screen.width), 0, 0, false);
+            snap.ReadPixels( new Rect(0, 0, side, side), 0, 0, false);
             snap.Apply();
-            mySprite = Sprite.Create(snap, new Rect(0, 0, Screen.width, Screen.width), new Vector2(0.5f, 0.5f), 1000.0f);
+            mySprite = Sprite.Create(snap, new Rect(0, 0, side, side), new Vector2(0.5f, 0.5f), 1000.0f);
 
             if (m_Display != null)
             {

@@ -170,18 +170,26 @@ public class GameSceneTests : GameTest
     }
 
     [Fact]
-    public void ASkippedOrFailedAdEndsTheGame()
+    public void ASkippedOrFailedAdEndsTheGameAndAMissingOneFreezesNothing()
     {
         foreach (ShowResult result in new[] { ShowResult.Skipped, ShowResult.Failed })
         {
             StartGame();
+            Score(1);
             Run("wait 30");
             LevelManager.lives = 0;
             Run("wait 0.1");
             Advertisement.nextResult = result;
-            Run("click WatchAd");
+            Run("click WatchAd", "wait 2");
             Assert.NotNull(Find("GameOverCanvas"));
+            Assert.Equal(1, PlayerPrefs.GetInt("HISCORE"));
         }
+        StartGame();
+        Advertisement.isInitialized = false;
+        Run("wait 30");
+        LevelManager.lives = 0;
+        Run("wait 0.1", "click WatchAd");
+        Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]
@@ -249,11 +257,24 @@ public class GameSceneTests : GameTest
     }
 
     [Fact]
-    public void SpaceCapturesTheNextFrameAsAScreenWideSquare()
+    public void SpaceCapturesTheNextFrameAsASquareOfTheShorterSide()
     {
-        StartGame();
-        Run("key Space");
-        Assert.Contains("ScreenshotDisplay (0.00, 2.00), sprite capture 1080x1080", Run("show"));
+        try
+        {
+            foreach ((int width, int height) in new[] { (1080, 1920), (1920, 1080) })
+            {
+                Screen.width = width;
+                Screen.height = height;
+                StartGame();
+                Run("key Space");
+                Assert.Contains("ScreenshotDisplay (0.00, 2.00), sprite capture 1080x1080", Run("show"));
+            }
+        }
+        finally
+        {
+            Screen.width = 1080;
+            Screen.height = 1920;
+        }
     }
 
     [Fact]

@@ -128,6 +128,9 @@ public class TitleTests : GameTest
         Assert.Equal(-80f, Scenes.mixer.floats["sfxVolume"]);
         Assert.Equal(-20f, Scenes.mixer.floats["musicVolume"]);
         Assert.Equal("Mute", Find<Button>("SfxMute").image.sprite.name);
+        Run("click Menu", "click SfxMute");
+        Assert.Equal(0f, Scenes.mixer.floats["sfxVolume"]);
+        Assert.Equal("Unmute", Find<Button>("SfxMute").image.sprite.name);
     }
 
     [Fact]

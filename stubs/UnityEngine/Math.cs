@@ -167,6 +167,11 @@ namespace UnityEngine
         {
             return Clamp(value, 0f, 1f);
         }
+
+        public static int Min(int a, int b)
+        {
+            return a < b ? a : b;
+        }
     }
 
     public static class Random

@@ -54,8 +54,16 @@ namespace UnityEngine
         public Texture2D texture;
         public Rect rect;
 
+        /// <summary>
+        /// A rect outside the texture makes no sprite.
+        /// </summary>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
+            if (rect.x + rect.width > texture.width || rect.y + rect.height > texture.height)
+            {
+                Debug.LogError("Could not create a sprite outside its texture");
+                return null;
+            }
             return new Sprite { texture = texture, rect = rect };
         }
     }
@@ -64,12 +72,26 @@ namespace UnityEngine
 
     public class Texture2D : Object
     {
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) { }
+        public int width;
+        public int height;
+
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain)
+        {
+            this.width = width;
+            this.height = height;
+        }
 
         /// <summary>
-        /// Nothing is drawn, so there are no pixels to read.
+        /// Nothing is drawn, so there are no pixels to read; only the bounds are checked.
         /// </summary>
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
+        {
+            bool onScreen = source.x + source.width <= Screen.width && source.y + source.height <= Screen.height;
+            if (!onScreen || destX + source.width > width || destY + source.height > height)
+            {
+                Debug.LogError("Trying to read pixels out of bounds");
+            }
+        }
 
         public void Apply() { }
     }
