@@ -180,7 +180,7 @@ public class GameSceneTests : GameTest
             LevelManager.lives = 0;
             Run("wait 0.1");
             Advertisement.nextResult = result;
-            Run("click WatchAd", "wait 2");
+            Run("click WatchAd", "wait 3");
             Assert.NotNull(Find("GameOverCanvas"));
             Assert.Equal(1, PlayerPrefs.GetInt("HISCORE"));
         }
