@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class BlockMover : MonoBehaviour
 {
-    Vector3 posY;
+    Vector3 targetPosition;
     [SerializeField] public bool isClickable;
     public int idNumber;
     public Transform particles;
@@ -21,7 +21,7 @@ public class BlockMover : MonoBehaviour
     void OnEnable()
     {
         
-        posY = this.transform.position;
+        targetPosition = this.transform.position;
         if (monkey != null)
         {
             monkey.SetActive(false);
@@ -48,7 +48,7 @@ public class BlockMover : MonoBehaviour
         float elapsedTime = 0f;
         // The move ends 5% before the next tick; for example, a 1 s tick gives 0.95 s.
         float lerpTime = Spawner.gameTickTime - (Spawner.gameTickTime / 20);
-        posY = new Vector3(this.transform.position.x, this.transform.position.y - 1, this.transform.position.z);
+        targetPosition = new Vector3(this.transform.position.x, this.transform.position.y - 1, this.transform.position.z);
 
         while (elapsedTime < lerpTime)
         {      
@@ -56,7 +56,7 @@ public class BlockMover : MonoBehaviour
             Vector3 curPos = this.transform.position;       
             // Lerps from the current position each frame, so the motion eases out toward the
             // target.
-            this.transform.position = Vector3.Lerp(curPos, posY, (elapsedTime / (lerpTime)));
+            this.transform.position = Vector3.Lerp(curPos, targetPosition, (elapsedTime / (lerpTime)));
             elapsedTime += Time.deltaTime;
             yield return null;
         }

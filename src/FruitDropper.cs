@@ -27,11 +27,11 @@ public class FruitDropper : MonoBehaviour
         StartCoroutine(DropFruit());
     }
 
-    private int RandomDropZone(int notThisFruit)
+    private int RandomDropZone(int notThisZone)
     {
         int randomPos = Random.Range(0, dropZone.Length);
         // Requires at least two zones; with only one, this loop never ends.
-        while(randomPos == notThisFruit)
+        while(randomPos == notThisZone)
         {
             randomPos = Random.Range(0, dropZone.Length);
         }        

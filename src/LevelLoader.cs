@@ -29,12 +29,12 @@ public class LevelLoader : MonoBehaviour
         {
             if(PlayerPrefs.GetInt("ISLANGUAGECHOOSEN") == 0)
             {
-                StartCoroutine(LoadAsynchcronously(2));
+                StartCoroutine(LoadAsynchronously(2));
                 
             }
             else
             {
-                StartCoroutine(LoadAsynchcronously(1));
+                StartCoroutine(LoadAsynchronously(1));
             }
         }
 
@@ -49,11 +49,11 @@ public class LevelLoader : MonoBehaviour
         Time.timeScale = 1;
         loadPanel.SetActive(true);
         StartCoroutine(MasterVolume());
-        StartCoroutine(LoadAsynchcronously(sceneIndex));
+        StartCoroutine(LoadAsynchronously(sceneIndex));
 
     }
 
-    IEnumerator LoadAsynchcronously(int sceneIndex)
+    IEnumerator LoadAsynchronously(int sceneIndex)
     {
         
 

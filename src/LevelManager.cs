@@ -67,7 +67,7 @@ public class LevelManager : MonoBehaviour
     private int nextTreshold;
     private int nextLevelCounter;
     private int level;
-    private float oldGameTicKTime;
+    private float oldGameTickTime;
     private bool isGameOver;
     public float adTimer;
     private bool adReady;
@@ -358,7 +358,7 @@ public class LevelManager : MonoBehaviour
     IEnumerator GameOver()
     {
         // Saved before GameOverForReal sets the tick to 0, so AdWatched can restore the pace.
-        oldGameTicKTime = Spawner.gameTickTime;
+        oldGameTickTime = Spawner.gameTickTime;
         Difftext(diffText);
         yield return new WaitForSeconds(0.01f);
         isGameOver = true;
@@ -744,7 +744,7 @@ public class LevelManager : MonoBehaviour
         hasAdBeenShown = true;
         adButton.SetActive(false);
         adDescriptionPanel.SetActive(false);
-        Spawner.gameTickTime = oldGameTicKTime;
+        Spawner.gameTickTime = oldGameTickTime;
         GameObject[] destroyFruit = GameObject.FindGameObjectsWithTag("Fruit"); //Destroy all the Fruits
         foreach (GameObject gameobject in destroyFruit) //För varje i den listan gör nedanstående
         {

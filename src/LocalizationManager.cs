@@ -27,7 +27,7 @@ public class LocalizationManager
     /// <summary>
     /// The saved language's number; a missing pref gives 0, English.
     /// </summary>
-    public static int thisIsTheChooosenLanguage
+    public static int thisIsTheChoosenLanguage
     {
         get { return PlayerPrefs.GetInt("LANGUAGE"); }
     }
@@ -38,7 +38,7 @@ public class LocalizationManager
     /// </summary>
     public string GetText(string key)
     {
-        Language language = languages.Find(l => l.languageID == thisIsTheChooosenLanguage);
+        Language language = languages.Find(l => l.languageID == thisIsTheChoosenLanguage);
         TextKeyValue text = language.textKeyValueList.Find(t => t.key == key);
         return text != null ? text.value : key;
     }

@@ -16,8 +16,8 @@ public class SpawnOnDisable : MonoBehaviour
         if (m_camera != null)
         {
             // Calculate the position in the UI and spawn particle
-            Vector2 vec21 = m_camera.ScreenToWorldPoint(transform.position);
-            EZ_PoolManager.Spawn(particle, vec21, Quaternion.identity);
+            Vector2 particlePosition = m_camera.ScreenToWorldPoint(transform.position);
+            EZ_PoolManager.Spawn(particle, particlePosition, Quaternion.identity);
 
             // Play the heart disolve sound
             audioManager.Play("HeartDisolve");

@@ -64,7 +64,7 @@ public class Spawner : MonoBehaviour
             // of 24 means 24 of 99 outcomes.
             int spawnFruit = Random.Range(0, 99);
             int spawnPowerUp = Random.Range(0, 99);
-            int spawnrightfruit = Random.Range(0, 99);
+            int spawnRightFruit = Random.Range(0, 99);
 
             // A gameTickTime of zero suppresses spawning while the loop keeps ticking.
             if (spawnFruit < spawnPercent && gameTickTime != 0)
@@ -78,7 +78,7 @@ public class Spawner : MonoBehaviour
                     int powerUpIndex = Random.Range(0, powerUps.Length);
                     EZ_PoolManager.Spawn(powerUps[powerUpIndex], spawnPoint.transform.position, Quaternion.identity);
                 }
-                else if (rightFruitsTotal < howManyRightFruits && spawnrightfruit < spawnRightFruitPercent)
+                else if (rightFruitsTotal < howManyRightFruits && spawnRightFruit < spawnRightFruitPercent)
                 {
                     // Spawn the correct fruit
                     rightFruitsTotal++;

@@ -18,7 +18,7 @@ public class ThisIsTheChoosenButton : MonoBehaviour
         toggle = GetComponent<Toggle>();
 
         // Check if the current button is the chosen one based on language
-        if (LocalizationManager.thisIsTheChooosenLanguage == language)
+        if (LocalizationManager.thisIsTheChoosenLanguage == language)
         {
             toggle.isOn = true;
         }
