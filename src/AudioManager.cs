@@ -294,8 +294,7 @@ public class AudioManager : MonoBehaviour
         }else if (s.randomPitch == true)
         {
             // Float Random.Range includes both ends, so each play picks a new pitch in [min, max].
-            float randomPitch = UnityEngine.Random.Range(s.randomPitchMin, s.randomPitchMax);
-            s.source.pitch = randomPitch;
+            s.source.pitch = UnityEngine.Random.Range(s.randomPitchMin, s.randomPitchMax);
         }
         
         s.source.Play();
@@ -373,12 +372,10 @@ public class AudioManager : MonoBehaviour
             return;
         }
 
-        AudioClip clip = s.clip;
-
         s.source.pitch = pitch;
         // A one-shot layers over whatever this source is already playing, and the new pitch
         // applies to both.
-        s.source.PlayOneShot(clip);
+        s.source.PlayOneShot(s.clip);
     }
 
 

@@ -53,10 +53,9 @@ public class BlockMover : MonoBehaviour
         while (elapsedTime < lerpTime)
         {      
 
-            Vector3 curPos = this.transform.position;       
             // Lerps from the current position each frame, so the motion eases out toward the
             // target.
-            this.transform.position = Vector3.Lerp(curPos, targetPosition, (elapsedTime / (lerpTime)));
+            this.transform.position = Vector3.Lerp(this.transform.position, targetPosition, (elapsedTime / (lerpTime)));
             elapsedTime += Time.deltaTime;
             yield return null;
         }

@@ -34,9 +34,7 @@ public class GameManager : MonoBehaviour
 
             
             
-            int s = PlayerPrefs.GetInt("SHOW_TUTORIAL");
-
-            if (s == 0)
+            if (PlayerPrefs.GetInt("SHOW_TUTORIAL") == 0)
             {
                 showTutorial = false;
             }
@@ -57,7 +55,6 @@ public class GameManager : MonoBehaviour
 
     void CamSize()
     {
-        var cam = Camera.main;
         screenHeight = Screen.height;
         screenWidth = Screen.width;
         // Float division, so 1080/2340 gives about 0.46 instead of integer 0.

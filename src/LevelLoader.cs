@@ -21,11 +21,9 @@ public class LevelLoader : MonoBehaviour
 
         
 
-        Scene scene = SceneManager.GetActiveScene();
-        int i = scene.buildIndex;
         // Only scene 0 loads automatically. It loads index 2 when no language was saved, since a
         // missing key reads as 0, and index 1 otherwise.
-        if(i == 0)
+        if(SceneManager.GetActiveScene().buildIndex == 0)
         {
             if(PlayerPrefs.GetInt("ISLANGUAGECHOOSEN") == 0)
             {
@@ -65,8 +63,7 @@ public class LevelLoader : MonoBehaviour
         {
             // Unity reports at most 0.9 until activation, so progress is divided by 0.9; for
             // example, 0.45 shows as 0.5.
-            float progress = Mathf.Clamp01(operation.progress / 0.9f);
-            slider.value = progress;
+            slider.value = Mathf.Clamp01(operation.progress / 0.9f);
             yield return null;
         }
 

@@ -165,8 +165,7 @@ public class LevelManager : MonoBehaviour
                 {
                     worldPoint = m_camera.ScreenToWorldPoint(Input.GetTouch(i).position);
                     // A zero direction hits whatever collider lies under the touch point.
-                    RaycastHit2D hit = Physics2D.Raycast(worldPoint, Vector2.zero, 100f);
-                    ClickOnThings(hit);
+                    ClickOnThings(Physics2D.Raycast(worldPoint, Vector2.zero, 100f));
                 }
             }
         }
@@ -199,11 +198,9 @@ public class LevelManager : MonoBehaviour
         {
             if (hit.collider.GetComponent<BlockMover>().isClickable && hit.collider.GetComponent<BlockMover>().idNumber == LevelManager.newFruit)
             {                
-                Color newColor = hit.collider.GetComponent<BlockMover>().fruitColor;
-                Transform particlesOld = hit.collider.GetComponent<BlockMover>().particles;
-                EZ_PoolManager.Spawn(particlesOld, hit.collider.transform.position, Quaternion.identity);
+                EZ_PoolManager.Spawn(hit.collider.GetComponent<BlockMover>().particles, hit.collider.transform.position, Quaternion.identity);
                 Transform fruitDeath = EZ_PoolManager.Spawn(splatter[0], hit.point, Quaternion.Euler(0, 0, Random.Range(0, 360)));
-                fruitDeath.GetComponent<SpriteRenderer>().color = newColor;
+                fruitDeath.GetComponent<SpriteRenderer>().color = hit.collider.GetComponent<BlockMover>().fruitColor;
                 EZ_PoolManager.Despawn(hit.collider.transform);
                 audioManager.Play("FruitSplat");
 
@@ -279,10 +276,9 @@ public class LevelManager : MonoBehaviour
             else if (hit.collider.GetComponent<BlockMover>().isClickable && hit.collider.GetComponent<BlockMover>().idNumber != LevelManager.newFruit && hit.collider.GetComponent<BlockMover>().idNumber != 10)
             {
                 StartCoroutine(CamShake());
-                Transform particlesOldBAD = hit.collider.GetComponent<BlockMover>().badParticles;
                 Transform badFruitDeath = EZ_PoolManager.Spawn(splatter[0], hit.point, Quaternion.Euler(0, 0, Random.Range(0, 360)));
                 badFruitDeath.GetComponent<SpriteRenderer>().color = new Color(0.4f, 0.2f, 0.1f, 1f);
-                EZ_PoolManager.Spawn(particlesOldBAD, hit.collider.transform.position, Quaternion.identity);
+                EZ_PoolManager.Spawn(hit.collider.GetComponent<BlockMover>().badParticles, hit.collider.transform.position, Quaternion.identity);
                 EZ_PoolManager.Despawn(hit.collider.transform);
                 // Game over is not started here. The next Update sees the change through
                 // HasLivesChanged.
@@ -432,14 +428,13 @@ public class LevelManager : MonoBehaviour
         gameOverHiScoreText.text = hiScoreString + hiScore;
         Spawner.gameTickTime = 0;
         Spawner.gameTick = false;
-        string eventName = "GameOver";
         Dictionary<string, object> eventValues = new Dictionary<string, object>
     {
         {"level", level },
         {"Score", score },
         {"HiScore", hiScore}
     };
-        Analytics.CustomEvent(eventName, eventValues);
+        Analytics.CustomEvent("GameOver", eventValues);
     }
 
     IEnumerator ScoreTicker()
@@ -543,8 +538,7 @@ public class LevelManager : MonoBehaviour
     {
         // Excluding the previous fruit makes the requested fruit always change. newFruit is
         // static, so this also holds across a scene reload.
-        var notThisFruit = newFruit;
-        newFruit = RandomFruit(notThisFruit);
+        newFruit = RandomFruit(newFruit);
         topFruitImage.sprite = newLevelSprite[newFruit];
         StartCoroutine(FlashSprite());
     }
@@ -631,8 +625,7 @@ public class LevelManager : MonoBehaviour
                 continue;
             }
             // Every object tagged Fruit is expected to carry a BlockMover.
-            Transform particles = gameobject.transform.GetComponent<BlockMover>().particles;
-            EZ_PoolManager.Spawn(particles, gameobject.transform.position, Quaternion.identity);
+            EZ_PoolManager.Spawn(gameobject.GetComponent<BlockMover>().particles, gameobject.transform.position, Quaternion.identity);
             EZ_PoolManager.Despawn(gameobject.transform);
             // Alternates between the two splat sounds.
             if (even)
@@ -652,10 +645,9 @@ public class LevelManager : MonoBehaviour
     private void PowerUps(RaycastHit2D hit)
     {
         // The power-up kind comes from the tag, not the id.
-        var power = hit.collider.tag;
         Transform particle = hit.collider.GetComponent<BlockMover>().particles;
 
-        switch (power)
+        switch (hit.collider.tag)
         {
             case "1UP":
                 EZ_PoolManager.Spawn(particle, hit.collider.transform.position, Quaternion.identity);

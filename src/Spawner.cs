@@ -9,7 +9,6 @@ using TMPro;
 /// </summary>
 public class Spawner : MonoBehaviour
 {
-    // --- Fields ---
     public GameObject[] spawnPoints;
     public Transform tutArrow;
     public Transform[] block;
@@ -133,7 +132,7 @@ public class Spawner : MonoBehaviour
         if (tutorialFruit != null && !arrowWait)
         {
             // The arrow is parented to the fruit so it follows it and disappears with it.
-            Transform arrowInstance = Instantiate(tutArrow, spawnPoints[2].transform.position, Quaternion.identity, tutorialFruit.transform);
+            Instantiate(tutArrow, spawnPoints[2].transform.position, Quaternion.identity, tutorialFruit.transform);
             arrowWait = true;
         }
 
