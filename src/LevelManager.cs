@@ -398,11 +398,11 @@ public class LevelManager : MonoBehaviour
         }
         else if (!moreThan10Points && score > 0)
         {
-            diffTextVersion.text = string.Format(LocalizationManager.Instance.GetText("AWESOME"));
+            diffTextVersion.text = LocalizationManager.Instance.GetText("AWESOME");
         }
         else
         {
-            diffTextVersion.text = string.Format(LocalizationManager.Instance.GetText("TRY_AGAIN"));
+            diffTextVersion.text = LocalizationManager.Instance.GetText("TRY_AGAIN");
         }
         
     }    
